@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Microsoft.Phone;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Tasks;

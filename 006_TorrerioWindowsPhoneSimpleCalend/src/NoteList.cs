@@ -12,7 +12,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
         /// </summary>
         public NoteList(long index) : base(m_filePrefix+index.ToString())
         {
-            base.DataToSave = 1; // day, note
+            base.DataToSave = DataListSavedInFile.ListSortedByKey; // day, note
         }
     }
 }

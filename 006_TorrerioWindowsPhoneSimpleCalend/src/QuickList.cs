@@ -10,7 +10,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
         public QuickList() : base(m_filePrefix) 
         {
-            base.DataToSave = 1; // day, note
+            base.DataToSave = DataListSavedInFile.ListSortedByKey; // day, note
         }
 
         /// <summary>
