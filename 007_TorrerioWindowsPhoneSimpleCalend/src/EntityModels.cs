@@ -166,7 +166,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                             ExpirationTime = EndDate,
                             Content = Subject,
                             Title = time.ToShortTimeString(),
-                            RecurrenceType = this.RecurrenceType,
+                            RecurrenceType = (RecurrenceInterval)this.RecurrenceType,
                             NavigationUri = new Uri(
                                 string.Format("/MainPage.xaml?{0}={1}&{2}={3}",
                                 AgentConstentValues.NavigationUrl.FunctionKey,
