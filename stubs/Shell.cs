@@ -96,7 +96,7 @@ namespace Microsoft.Phone.Shell
         public void Update(ShellTileData data)
         {
             Data = (StandardTileData)data;
-            Console.WriteLine("[tile] {0} count {1} front {2} back {3}", NavigationUri, Data.Count, Data.BackgroundImage, Data.BackBackgroundImage);
+            Console.WriteLine("[tile] {0} count {1} front {2} back {3}", NavigationUri, Data.Count, Data.BackgroundImage?.OriginalString, Data.BackBackgroundImage?.OriginalString);
         }
     }
 
