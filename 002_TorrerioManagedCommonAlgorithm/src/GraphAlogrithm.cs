@@ -182,12 +182,11 @@ namespace Torrerio.ManagedCommon.Algorithm
                 // Starting this enumeration resets currentPoint's neighbour cursor. BFS is
                 // enumerating another point's cursor at this moment, so only that point's cursor
                 // is shared.
-                IGraphicPoint nextNeighbor = currentPoint.GetFirstNeighbor();
-                arrayDistance[currentPoint, nextNeighbor].Distance = GraphPathInfo.DistanceBetweenNeighbor;
-                for (;
+                for (IGraphicPoint nextNeighbor = currentPoint.GetFirstNeighbor();
                     nextNeighbor != null;
                     nextNeighbor = currentPoint.GetNextNeighbor())
                 {
+                    arrayDistance[currentPoint, nextNeighbor].Distance = GraphPathInfo.DistanceBetweenNeighbor;
                     // there is path from source to the nextNeighbor
                     if (arrayDistance[startPoint, nextNeighbor].IsValidPath
                         // the path from source to current through nextNeighbor is shorter
@@ -197,7 +196,8 @@ namespace Torrerio.ManagedCommon.Algorithm
                         // Cast to ushort wraps if the sum exceeds 65535, so distances must stay
                         // well below the InvalidDistance sentinel.
                         arrayDistance[startPoint, currentPoint].Distance = (ushort)(arrayDistance[startPoint, nextNeighbor].Distance + arrayDistance[currentPoint, nextNeighbor].Distance);
-                        arrayDistance[startPoint, currentPoint].Previous = (ushort)currentPoint.Index;
+                        // Previous is the node just before currentPoint on the path, as in Floyd.
+                        arrayDistance[startPoint, currentPoint].Previous = (ushort)nextNeighbor.Index;
                     }
                 }
                 return true;

@@ -3,7 +3,7 @@ using System.Windows;
 
 namespace Torrerio.ManagedCommon.Algorithm
 {
-    public class LineHelper
+    public static class LineHelper
     {
         public static LineDirection GetLineDirection(Point p1, Point p2)
         { 
@@ -94,7 +94,7 @@ namespace Torrerio.ManagedCommon.Algorithm
             return new Point(x, y);
         }
 
-		public static bool IsHorizonDirection(LineDirection direction)
+		public static bool IsHorizonDirection(this LineDirection direction)
         {
  			return ((direction == LineDirection.Left) || (direction == LineDirection.Right));
        }

@@ -29,9 +29,8 @@ namespace Torrerio.WindowsPhone.Common
                       orderby k
                       select new { key = k, value = this[k] };
 
-            // The array is sized to the full count, so with a cap of 10 over 15 entries the last 5
-            // slots keep default pairs.
-            m_sortedListByKey = new KeyValuePair<T, V>[query.Count()];
+            // The array holds only what is filled: with a cap of 10 over 15 entries, 10 pairs.
+            m_sortedListByKey = new KeyValuePair<T, V>[Math.Min(query.Count(), m_sortedListSize)];
             int i = 0;
             foreach (var item in query)
             {
@@ -50,7 +49,7 @@ namespace Torrerio.WindowsPhone.Common
                       orderby this[k]
                       select new { key = k, value = this[k] };
 
-            m_sortedListByValue = new KeyValuePair<T, V>[query.Count()];
+            m_sortedListByValue = new KeyValuePair<T, V>[Math.Min(query.Count(), m_sortedListSize)];
             int i = 0;
             foreach (var item in query)
             {
@@ -98,15 +97,15 @@ namespace Torrerio.WindowsPhone.Common
         }
 
         /// <summary>
-        /// Compares each key's string form against the bounds, so the range follows string order,
-        /// not T's own order.
+        /// Compares each key's string form against the bounds' string forms, so the range follows
+        /// string order, not T's own order.
         /// </summary>
         public IEnumerable<V> QueryValues(T keyFrom, T keyTo)
         {
             var query =
                 from n in this.Keys
                 orderby n
-                where n.ToString().CompareTo(keyFrom) >= 0 && n.ToString().CompareTo(keyTo) <= 0
+                where n.ToString().CompareTo(keyFrom.ToString()) >= 0 && n.ToString().CompareTo(keyTo.ToString()) <= 0
                 select this[n];
 
             return query;
@@ -384,8 +383,7 @@ namespace Torrerio.WindowsPhone.Common
             // Set after the base constructor has loaded the file, so the cap and order apply to
             // later sorts and saves, not to the load.
             SortedListSize = m_winnerListSize;
-            // With the cap of 10, a save by key writes only the 10 lowest keys, and the unused
-            // slots of the sized array cannot be written as records.
+            // With the cap of 10, a save by key writes only the 10 lowest keys.
             DataToSave = DataListSavedInFile.ListSortedByKey;
         }
         #endregion

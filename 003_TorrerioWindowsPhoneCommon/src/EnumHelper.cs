@@ -89,7 +89,7 @@ namespace Torrerio.WindowsPhone.Common
         /// <summary>
         /// Parsing ignores case and throws when the name matches no member.
         /// </summary>
-        public static T GetValue<T>(string name)
+        public static T GetValue<T>(this string name)
         {
             return (T)(Enum.Parse(typeof(T), name, true));
         }

@@ -39,10 +39,9 @@ namespace Torrerio.WindowsPhone.Common
                 // reused after this call.
                 using (var reader = new StreamReader(stream))
                 {
-                    // Read returns the count of chars actually decoded, but the full buffer length
-                    // is written below, so unread slots go out as '\0' chars.
-                    reader.Read(buffer, 0, buffer.Length);
-                    streamWriter.Write(buffer, 0, buffer.Length);
+                    // Read returns the count of chars actually decoded; only those are written.
+                    int count = reader.Read(buffer, 0, buffer.Length);
+                    streamWriter.Write(buffer, 0, count);
                 }
             }
         }

@@ -109,7 +109,7 @@ namespace Torrerio.WindowsPhone.Common
 
         /// <summary>
         /// Splits on CR and LF, dropping empty entries; a run of lines containing '#' forms one
-        /// map, and any line without '#' ends it.
+        /// map, and any line without '#', or the end of the text, ends it.
         /// </summary>
         public static List<MapTextData> ParseMapString(string s)
         {
@@ -138,6 +138,11 @@ namespace Torrerio.WindowsPhone.Common
                         curMapTextData = null;
                     }
                 }
+            }
+
+            if (curMapTextData != null)
+            {
+                result.Add(curMapTextData);
             }
 
             // Return result

@@ -280,7 +280,7 @@ namespace Torrerio.WindowsPhone.Common
         /// Pads with GUID characters up to length; a GUID string has 36 characters, so longer
         /// padding stays short, and a string already long enough comes back as it is.
         /// </summary>
-        public static string SafePadRandom(string s, int length)
+        public static string SafePadRandom(this string s, int length)
         {
             string result = s;
 
@@ -298,7 +298,7 @@ namespace Torrerio.WindowsPhone.Common
         /// Get a substring of the first certain length.
         /// </summary>
         /// <returns>Returns the substring. If the specified startIndex environment is equal to or greater than the length of this string, or startIndex is negative, it will return the orignal string.</returns>
-        public static string SafeRemove(string s, int startIndex)
+        public static string SafeRemove(this string s, int startIndex)
         {
             if (s.Length <= startIndex || startIndex < 0)
             {

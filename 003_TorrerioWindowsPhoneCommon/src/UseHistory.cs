@@ -28,8 +28,9 @@ namespace Torrerio.WindowsPhone.Common
         public void AddOneUse(string note)
         {
             // Entries are keyed by DateTime.Now ticks. Two uses within the same tick overwrite
-            // each other instead of adding.
+            // each other instead of adding. The history is written to its file at once.
             m_useHistoryList[DateTime.Now.Ticks] = note;
+            m_useHistoryList.FlushToFile();
         }
 
         public int Count
