@@ -105,9 +105,10 @@ namespace Microsoft.Phone.Notification
 
         internal void DeliverRaw(string body)
         {
-            if (HttpNotificationReceived != null)
+            // Each handler gets a body of its own to read.
+            foreach (EventHandler<HttpNotificationEventArgs> handler in HttpNotificationReceived?.GetInvocationList() ?? new Delegate[0])
             {
-                HttpNotificationReceived(this, new HttpNotificationEventArgs(new HttpNotification { Body = new MemoryStream(Encoding.UTF8.GetBytes(body)) }));
+                handler(this, new HttpNotificationEventArgs(new HttpNotification { Body = new MemoryStream(Encoding.UTF8.GetBytes(body)) }));
             }
         }
 
