@@ -111,9 +111,9 @@ namespace Torrerio.WindowsPhone.Common
         {
             bool retValue = false;
 
-            if (direction != LineDirection.None)
+            if (direction != LineDirection.Unknown)
             {
-                // Only the neighbour's Blocked flag is checked. LineDirection.None is always
+                // Only the neighbour's Blocked flag is checked. LineDirection.Unknown is always
                 // refused.
                 IGraphicPoint destPt = (_container as IGraphicPoint).GetNeighbor(direction);
 

@@ -9,7 +9,7 @@ using System.Windows.Media.Animation;
 
 namespace Torrerio.WindowsPhone.Common
 {
-    public class UIElementHelper
+    public static class UIElementHelper
     {
         /// <summary>
         /// Shifts the element's Canvas position by the delta times scale; frame is not used to
@@ -29,7 +29,7 @@ namespace Torrerio.WindowsPhone.Common
             Move(element, delta.X, delta.Y, scale, new Rect(0, 0, (double)frame.Width, (double)frame.Height));
         }
 
-        public static void Show(UIElement element)
+        public static void Show(this UIElement element)
         {
             Show(element, UIElementZIndex.Content);
         }
@@ -49,7 +49,7 @@ namespace Torrerio.WindowsPhone.Common
         /// Collapses the element and drops it to z-index -100, below Show's levels and level with
         /// SetToBackground.
         /// </summary>
-        public static void Hide(UIElement element)
+        public static void Hide(this UIElement element)
         {
             element.Visibility = Visibility.Collapsed;
             element.SetValue(Canvas.ZIndexProperty, -100);
@@ -107,7 +107,7 @@ namespace Torrerio.WindowsPhone.Common
         /// <summary>
         /// Returns null when no child is of type T.
         /// </summary>
-        public static T GetFirst<T>(Panel element) where T : UIElement
+        public static T GetFirst<T>(this Panel element) where T : UIElement
         {
             foreach (UIElement el in element.Children)
             {

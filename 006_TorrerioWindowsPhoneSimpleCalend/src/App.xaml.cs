@@ -10,7 +10,6 @@ using Microsoft.Phone.Shell;
 using Torrerio.WindowsPhone.AdControl;
 using Torrerio.WindowsPhone.Common;
 using Torrerio.WindowsPhone.Phone;
-using Torrerio.WindowsPhone.SimpleCalendar.Common;
 
 namespace Torrerio.WindowsPhone.SimpleCalendar
 {
