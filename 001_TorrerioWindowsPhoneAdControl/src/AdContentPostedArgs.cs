@@ -14,8 +14,8 @@ namespace Torrerio.WindowsPhone.AdControl {
         /// </summary>
         /// <param name="count">total ad posted count</param>
         public AdContentPostedArgs(UInt64 count) {
-            // The control passes the count before incrementing it, so the first advert shown
-            // reports zero.
+            // The control passes the count after incrementing it, so the first advert shown
+            // reports one.
             AdPostedCount = count;
         }
     }

@@ -259,7 +259,7 @@ namespace Torrerio.WindowsPhone.AdControl {
             _currentDisplayScreenIndex++;
 
             if (AdContentPosted != null) {
-                AdContentPosted(new AdContentPostedArgs(_adContentPostedCount++));
+                AdContentPosted(new AdContentPostedArgs(++_adContentPostedCount));
             }
         }
 

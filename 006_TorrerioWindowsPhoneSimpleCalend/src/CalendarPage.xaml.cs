@@ -285,6 +285,8 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
         private void FillCalendar()
         {
+            // The month shown is kept, so coming back to this page shows it again.
+            CommonStaticData.CurrentTime = this.m_currentDateTime;
             string eventXml = EventXmlHelper.GetEventXml(GetEventFilename());
             this.textYear.Text = this.m_currentDateTime.Year.ToString();
             this.textYear.Style = this.m_YearStyles[m_currentDateTime.Month - 1];
@@ -385,6 +387,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                 Border border = m_selectedDateText.Parent as Border;
 
                 border.Style = this.m_originalBorderSytle;
+                m_selectedDateText = null;
             }
         }
 

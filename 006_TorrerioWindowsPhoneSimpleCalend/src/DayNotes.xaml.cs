@@ -17,7 +17,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
     public partial class DayNotes : PhoneApplicationPage
     {
         private const string m_emptyNote = "<tap to add>";
-        private const string m_noteDoneText = "compete";
+        private const string m_noteDoneText = "complete";
         private const string m_noteToDoText = "incomplete";
 
         private static BitmapImage s_imgAdddedToFavoriteList = new BitmapImage(new Uri("images/InFavovrite.png", UriKind.Relative));
@@ -370,6 +370,14 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                     }
 
                     tglNoteComplete.IsChecked = _entity.Complete;
+                }
+                else
+                {
+                    // An empty slot starts as a new note, not with the last edited note's settings.
+                    lpkNoteRecurrence.SelectedIndex = (int)NoteRecurrenceType.None;
+                    tglNoteReminder.IsChecked = false;
+                    tpkNoteReminder.Visibility = Visibility.Collapsed;
+                    tglNoteComplete.IsChecked = false;
                 }
 
                 // The date picker always starts at the shown day, even for an existing note, so
