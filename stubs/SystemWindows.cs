@@ -1,5 +1,5 @@
 // Stand-in for the phone's System.Windows value types and message box (Silverlight, not on .NET 10).
-// Point, Size and Rect hold their numbers; MessageBox.Show writes the caption and the text to the
+// Point and Rect hold their numbers; MessageBox.Show writes the caption and the text to the
 // console, as the phone would show them, and answers OK.
 using System;
 
@@ -14,18 +14,6 @@ namespace System.Windows
         {
             X = x;
             Y = y;
-        }
-    }
-
-    public struct Size
-    {
-        public double Width;
-        public double Height;
-
-        public Size(double width, double height)
-        {
-            Width = width;
-            Height = height;
         }
     }
 
