@@ -35,8 +35,9 @@ namespace Torrerio.Example
             engine.Connections.Add(new ShortestRouteEngine.Connection(shop, office, 3));
             foreach (var route in engine.CalculateMinCost(home))
             {
-                Console.WriteLine("{0}: {1} via {2}", route.Key, route.Value.Cost == int.MaxValue ? "unreachable" : route.Value.Cost.ToString(),
-                    string.Join(" > ", route.Value.Connections.Select(connection => connection.B)));
+                var stops = string.Join(" > ", route.Value.Connections.Select(connection => connection.B));
+                Console.WriteLine("{0}: {1}", route.Key, route.Value.Cost == int.MaxValue ? "unreachable"
+                    : "cost " + route.Value.Cost + (stops.Length > 0 ? " via " + stops : string.Empty));
             }
         }
     }
