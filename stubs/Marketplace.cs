@@ -8,7 +8,7 @@ namespace Microsoft.Phone.Marketplace
 {
     public sealed class LicenseInformation
     {
-        internal static bool Bought;
+        internal static bool Bought { get; set; }
 
         public bool IsTrial()
         {
