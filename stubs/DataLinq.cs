@@ -37,9 +37,7 @@ namespace System.Data.Linq
 {
     public enum RefreshMode
     {
-        KeepCurrentValues,
-        KeepChanges,
-        OverwriteCurrentValues
+        KeepCurrentValues
     }
 
     public class ChangeConflictException : Exception
@@ -70,6 +68,7 @@ namespace System.Data.Linq
     public sealed class Table<T> : IQueryable<T>, ITable where T : class
     {
         private readonly List<T> m_rows = new List<T>();
+        private readonly IQueryable<T> m_query;
         private readonly List<T> m_toInsert = new List<T>();
         private readonly List<T> m_toDelete = new List<T>();
         private readonly FieldInfo[] m_columns;
@@ -77,6 +76,8 @@ namespace System.Data.Linq
 
         internal Table()
         {
+            // The query reads the live row list, so it sees every later submit.
+            m_query = m_rows.AsQueryable();
             var table = typeof(T).GetCustomAttribute<TableAttribute>();
             m_name = table != null && table.Name != null ? table.Name : typeof(T).Name;
             m_columns = typeof(T).GetProperties()
@@ -172,12 +173,12 @@ namespace System.Data.Linq
 
         public Expression Expression
         {
-            get { return m_rows.AsQueryable().Expression; }
+            get { return m_query.Expression; }
         }
 
         public IQueryProvider Provider
         {
-            get { return m_rows.AsQueryable().Provider; }
+            get { return m_query.Provider; }
         }
 
         public IEnumerator<T> GetEnumerator()

@@ -102,16 +102,12 @@ namespace Microsoft.Phone.Shell
 
     public enum UpdateRecurrence
     {
-        Onetime,
         Interval
     }
 
     public enum UpdateInterval
     {
-        EveryHour,
-        EveryDay,
-        EveryWeek,
-        EveryMonth
+        EveryHour
     }
 
     public sealed class ShellTileSchedule

@@ -6,8 +6,7 @@ namespace Microsoft.Phone.Tasks
 {
     public enum MarketplaceContentType
     {
-        Applications = 1,
-        Music = 2
+        Applications
     }
 
     public sealed class MarketplaceDetailTask
