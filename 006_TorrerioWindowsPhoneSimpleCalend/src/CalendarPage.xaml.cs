@@ -122,8 +122,10 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             switch (action)
             {
                 // This action opens the day's notes straight away. FillCalendar has just selected
-                // today if it is in the grid, which sets the shared selected date.
+                // today if it is in the grid, which sets the shared selected date. Coming Back
+                // from DayNotes brings the same query, so the notes open only on a new arrival.
                 case "gotoDayNotes":
+                    if (e.NavigationMode != System.Windows.Navigation.NavigationMode.Back)
                     {
                         this.NavigationService.Navigate(new Uri("/DayNotes.xaml", UriKind.Relative));
                     }

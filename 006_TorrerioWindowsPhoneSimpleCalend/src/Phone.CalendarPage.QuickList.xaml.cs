@@ -33,6 +33,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
         {
             // The items are rebuilt on every visit so added or removed days show up.
             pnlQuickListContent.Children.Clear();
+            m_scrollOffset = 0;
             // Keys are day ticks, so key order is date order and past days come first.
             m_favoriteList.SortByKey();
             foreach (var item in m_favoriteList.SortedListByKey)
@@ -71,11 +72,11 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             textBlockNote.Text = text;
             canvasContainer.Children.Add(textBlockNote);
 
-            // Each past day adds its height to the offset, so the list can open at the first day
-            // from today on.
+            // Each past day adds its style's height to the offset (the row is not laid out yet),
+            // so the list can open at the first day from today on.
             if (time < DateTimeHelper.Today)
             {
-                scrollOffset += (double)canvasContainer.GetValue(Canvas.ActualHeightProperty);
+                scrollOffset += (double)canvasContainer.GetValue(Canvas.HeightProperty);
             }
 
             pnlQuickListContent.Children.Add(canvasContainer);

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
+using Torrerio.WindowsPhone.Common;
 using Torrerio.WindowsPhone.Phone;
 using System.Windows.Threading;
 using Torrerio.WindowsPhone.AdControl;
@@ -96,9 +97,15 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             }
         }
 
+        /// <summary>
+        /// Hands this page's function (a reminder's gotoDayNotes) on to the calendar page.
+        /// </summary>
         void NavigateToCalendarpage()
-        {                        
-            this.NavigationService.Navigate(new Uri("/CalendarPage.xaml", UriKind.Relative));
+        {
+            string function;
+            NavigationContext.QueryString.TryGetValue(ConstentValues.NavigationUrl.FunctionKey, out function);
+            this.NavigationService.Navigate(new Uri(string.IsNullOrEmpty(function) ? "/CalendarPage.xaml"
+                : QueryStringHelper.FormNavigationUri("CalendarPage.xaml", ConstentValues.NavigationUrl.FunctionKey, function), UriKind.Relative));
         }
 
         private void btnBuyFullVersion_Click(object sender, RoutedEventArgs e)
