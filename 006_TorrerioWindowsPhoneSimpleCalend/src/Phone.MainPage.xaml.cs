@@ -102,8 +102,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
         /// </summary>
         void NavigateToCalendarpage()
         {
-            string function;
-            NavigationContext.QueryString.TryGetValue(ConstentValues.NavigationUrl.FunctionKey, out function);
+            string function = new QueryStringHelper(NavigationContext.QueryString).GetValue(ConstentValues.NavigationUrl.FunctionKey);
             this.NavigationService.Navigate(new Uri(string.IsNullOrEmpty(function) ? "/CalendarPage.xaml"
                 : QueryStringHelper.FormNavigationUri("CalendarPage.xaml", ConstentValues.NavigationUrl.FunctionKey, function), UriKind.Relative));
         }
