@@ -207,7 +207,7 @@ namespace Torrerio.Tests
             Assert.Equal(new[] { "c1", "" }, ads.ConvertAll(ad => ad.AdClientId));
             Assert.Equal(new[] { "a1", "a2" }, ads.ConvertAll(ad => ad.AdContentId));
             Assert.Empty(Torrerio.WindowsPhone.AdControl.AdContentItem.CreateFromXml("<ads/>"));
-            Assert.Throws<System.Xml.XmlException>(() => Torrerio.WindowsPhone.AdControl.AdContentItem.CreateFromXml("<ads>"));
+            Assert.Null(Torrerio.WindowsPhone.AdControl.AdContentItem.CreateFromXml("<html><body>Server Error"));
 
             var scores = new[] { new Torrerio.WindowsPhone.Control.ScoreItem("1", "app", "Game", "1.0", "device", "player1", "Hard", "42") };
             var read = Torrerio.WindowsPhone.Control.ScoreItem.CreateFromXml(Torrerio.WindowsPhone.Control.ScoreItem.ToXml(scores));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace Torrerio.WindowsPhone.AdControl {
@@ -26,14 +27,20 @@ namespace Torrerio.WindowsPhone.AdControl {
         /// construct ad content item list from xml.
         /// </summary>
         /// <param name="xml">ad content xml</param>
-        /// <returns>ad content item list from xml</returns>
+        /// <returns>ad content item list from xml, or null when the reply is not xml</returns>
         public static List<AdContentItem> CreateFromXml(string xml) {
             // An empty result list is returned when the xml has no item elements; the caller
             // treats that as the end of the adverts and restarts paging from zero.
             List<AdContentItem> itemList = new List<AdContentItem>();
 
-            // Malformed xml makes Parse throw, and nothing here catches it.
-            XElement root = XElement.Parse(xml);
+            // A reply that is not well-formed xml, such as an error page, gives null, which the
+            // caller treats as a failed download.
+            XElement root;
+            try {
+                root = XElement.Parse(xml);
+            } catch (XmlException) {
+                return null;
+            }
 
             // Descendants finds item elements at any depth, not only direct children of the root,
             // in document order.

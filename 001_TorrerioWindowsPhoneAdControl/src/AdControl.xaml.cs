@@ -150,7 +150,8 @@ namespace Torrerio.WindowsPhone.AdControl {
         private void _webClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e) {
             lock (_syncRoot) {
                 // On failure, cancellation or an empty reply the old list and cursor stay as they
-                // are, and the timer still restarts below, so the next tick retries.
+                // are, and the timer still restarts below, so the next tick retries. A reply that
+                // is not xml leaves no list, so the next tick downloads again.
                 if (!e.Cancelled && e.Error == null && !string.IsNullOrEmpty(e.Result)) {
                     _listAdContentItem = AdContentItem.CreateFromXml(e.Result);
                     if (_listAdContentItem != null) {
