@@ -33,6 +33,14 @@ namespace Torrerio.Tests
                 Assert.Equal(new[] { string.Empty, "é", "c;d" }, pairs.Values);
                 Assert.Equal(new[] { "é" }, pairs.QueryValues(15, 25));
             }
+            // A file that fails to load (a key twice) is left as it is, even once the store is
+            // collected.
+            FileHelper.AppendTo("pairs", FileHelper.ReadFrom("pairs"));
+            string doubled = FileHelper.ReadFrom("pairs");
+            Assert.Throws<ArgumentException>(() => new LongStringPairSore("pairs"));
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Equal(doubled, FileHelper.ReadFrom("pairs"));
 
             using (var names = new StringStringPairSore("names"))
             {
@@ -94,6 +102,8 @@ namespace Torrerio.Tests
             Store.Delete("note.txt", "stream.txt", "missing.txt");
             FileHelper.WriteTo("note.txt", "one");
             FileHelper.AppendTo("note.txt", "two");
+            Assert.Equal("onetwo", FileHelper.ReadFrom("note.txt"));
+            Assert.Throws<FileNotFoundException>(() => FileHelper.CopyFile("missing.txt", "note.txt"));
             Assert.Equal("onetwo", FileHelper.ReadFrom("note.txt"));
 
             FileHelper.WriteTo("stream.txt", new MemoryStream(Encoding.UTF8.GetBytes("héllo wörld")), FileMode.Create);

@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Phone.Controls;
 using Torrerio.WindowsPhone.Common;
@@ -20,6 +24,8 @@ namespace Torrerio.Tests
             Assert.Equal(new[] { "a", "\"b,c\"", "d" }, StringHelper.SplitString("a,\"b,c\",d", ',', '"'));
             Assert.Equal(new[] { "a", "b", "" }, StringHelper.SplitString("a,b,", ',', '"'));
             Assert.Equal("value", StringHelper.PickupSubString("<b>value</b>", "<b>", "</b>"));
+            Assert.Equal("value", StringHelper.PickupSubString("value</b>", "<b>", "</b>"));
+            Assert.Equal("value", StringHelper.PickupSubString("<b>value;", "<b>", ";"));
             Assert.Equal("Value", StringHelper.PickupSubString2("<B>Value</b>", "<b>", "</B>"));
             Assert.Null(StringHelper.PickupSubString2("<b>value", "<b>", "</b>"));
             Assert.Equal("a&b,c", StringHelper.UnescapeComma(StringHelper.UnescapeAmpersand(StringHelper.EscapeAmpersand(StringHelper.EscapeComma("a&b,c")))));
@@ -105,6 +111,30 @@ namespace Torrerio.Tests
             tags.ConsumeXml("<tags><ImageSubTag name='cats'/><x><ImageSubTag name='dogs'/></x></tags>");
             Assert.Equal(2, tags.Count);
             Assert.Throws<NullReferenceException>(() => new ImageItemSubCategoryCollection().ConsumeXml("<tags><ImageSubTag/></tags>"));
+
+            // A feed server that answers with an error page: the query completes with the error.
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string prefix = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            using (var server = new HttpListener { Prefixes = { prefix } })
+            {
+                server.Start();
+                Task.Run(() =>
+                {
+                    var context = server.GetContext();
+                    var page = System.Text.Encoding.UTF8.GetBytes("<html><body>Server Error");
+                    context.Response.OutputStream.Write(page, 0, page.Length);
+                    context.Response.Close();
+                });
+                var helper = new CategorizedTorrerioItemHelper<ImageItemCategoryCollection, ImageItemSubCategoryCollection, ImageItemCollection>(prefix + "?");
+                AsyncResult<CategorizedItemCollection> result = null;
+                helper.QueryItemsCompleted += (sender, e) => result = e;
+                helper.QueryItemsAsync(new ItemCategory("cats"), new ItemCategory("kittens"), 0, 10, false);
+                Assert.True(SpinWait.SpinUntil(() => result != null, 10000));
+                Assert.IsType<System.Xml.XmlException>(result.Error);
+                Assert.Null(result.Result);
+            }
         }
 
         [Fact]
@@ -121,6 +151,10 @@ namespace Torrerio.Tests
             Assert.Equal(2, wide.Width);
             wide.AdjustLayout(PageOrientation.PortraitUp);
             Assert.Equal(3, wide.Height);
+
+            var turned = MapTextData.ParseMapString("###\n#")[0];
+            turned.AdjustLayout(PageOrientation.PortraitUp, true);
+            Assert.Equal(new[] { " #", " #", "##" }, turned.Lines);
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace Torrerio.WindowsPhone.Common
         protected FrameworkElement _content;
         protected Size _size;
 
-        protected ArrayMapPanelElementCellFrame _container;
+        protected internal ArrayMapPanelElementCellFrame _container;
         protected ArrayMapPanel _map;
         private bool _floatingInMap;
         

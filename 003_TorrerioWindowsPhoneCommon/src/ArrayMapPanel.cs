@@ -233,8 +233,8 @@ namespace Torrerio.WindowsPhone.Common
             }
             else
             {
-                // The old frame is found from the element's own map coordinates, so those must
-                // still show where it sits before the move.
+                // The old frame is found from the element's own map coordinates, which are set
+                // to the new frame below, so the next move or detach finds it there.
                 var container = this[element.XInMap, element.YInMap] as ArrayMapPanelElementCellFrame;
                 if (container != null) container.RemoveElement(element);
                 var newContainer = this[x, y] as ArrayMapPanelElementCellFrame;
@@ -244,6 +244,7 @@ namespace Torrerio.WindowsPhone.Common
                     // The moved element becomes the active element of its new frame.
                     newContainer.SetActiveElement(element);
                 }
+                element._container = newContainer;
             }
         }
        

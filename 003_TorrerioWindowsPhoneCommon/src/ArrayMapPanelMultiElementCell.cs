@@ -64,8 +64,8 @@ namespace Torrerio.WindowsPhone.Common
 
         public override void RemoveElement(MapFrameworkElement element)
         {
-            // The active element is cleared before removal, and the first remaining element then
-            // takes its place. The z-order is not reapplied here.
+            // When the active element is removed, the first remaining element takes its place;
+            // removing another element keeps the active one. The z-order is not reapplied here.
             if (_activeContent == element)
             {
                 _activeContent = null;
@@ -75,7 +75,7 @@ namespace Torrerio.WindowsPhone.Common
 
             this.RemoveContent(element.UIElement);
 
-            if (_elementList.Count > 0)
+            if (_activeContent == null && _elementList.Count > 0)
             {
                 _activeContent = _elementList[0];
             }

@@ -23,8 +23,10 @@ namespace Torrerio.WindowsPhone.Common
                 {
                     if (resName.EndsWith(filename))
                     {
-                        StreamReader stream = new StreamReader(assembly.GetManifestResourceStream(resName));
-                        content = stream.ReadToEnd();
+                        using (StreamReader stream = new StreamReader(assembly.GetManifestResourceStream(resName)))
+                        {
+                            content = stream.ReadToEnd();
+                        }
                         break;
                     }
                 }
@@ -47,8 +49,10 @@ namespace Torrerio.WindowsPhone.Common
                 {
                     if (resName.EndsWith(filename))
                     {
-                        BinaryReader stream = new BinaryReader(assembly.GetManifestResourceStream(resName));
-                        readBytes = stream.Read(buffer, 0, buffer.Length);
+                        using (BinaryReader stream = new BinaryReader(assembly.GetManifestResourceStream(resName)))
+                        {
+                            readBytes = stream.Read(buffer, 0, buffer.Length);
+                        }
                         break;
                     }
                 }

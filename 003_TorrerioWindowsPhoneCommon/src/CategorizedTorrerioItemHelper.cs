@@ -53,11 +53,18 @@ namespace Torrerio.WindowsPhone.Common
             if (e.Error == null && !e.Cancelled)
             {
                 var categories = new CT();
-                // Any parse exception thrown here escapes the handler, and in that case the
-                // completion notification is never raised.
-                categories.ConsumeXml(e.Result);
-                queryResult.Result   = categories;
-                queryResult.HasError = false;
+                // A reply that can't be parsed is reported as the query's error, so the
+                // completion notification is always raised.
+                try
+                {
+                    categories.ConsumeXml(e.Result);
+                    queryResult.Result   = categories;
+                    queryResult.HasError = false;
+                }
+                catch (Exception ex)
+                {
+                    queryResult.Error = ex;
+                }
             }
             else
             {
@@ -75,7 +82,7 @@ namespace Torrerio.WindowsPhone.Common
             webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(QuerySubCategoriesAsync_DownloadStringCompleted);
             // The category object travels as the user token, so the completion handler can attach
             // it to the parsed subcategories.
-            webClient.DownloadStringAsync(new Uri(String.Format(r_imageHttpServerSubCatogoryQueryUrlFormat,category.Name), UriKind.Absolute), category); // pass tag via userToken
+            webClient.DownloadStringAsync(new Uri(String.Format(r_imageHttpServerSubCatogoryQueryUrlFormat,Uri.EscapeDataString(category.Name)), UriKind.Absolute), category); // pass tag via userToken
         }
 
         private void QuerySubCategoriesAsync_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
@@ -84,10 +91,17 @@ namespace Torrerio.WindowsPhone.Common
             if (e.Error == null && !e.Cancelled)
             {
                 var subCategories    = new ST();
-                subCategories.ConsumeXml(e.Result);
-                subCategories.Category = e.UserState as ItemCategory;
-                queryResult.Result   = subCategories;
-                queryResult.HasError = false;
+                try
+                {
+                    subCategories.ConsumeXml(e.Result);
+                    subCategories.Category = e.UserState as ItemCategory;
+                    queryResult.Result   = subCategories;
+                    queryResult.HasError = false;
+                }
+                catch (Exception ex)
+                {
+                    queryResult.Error = ex;
+                }
             }
             else
             {
@@ -105,8 +119,8 @@ namespace Torrerio.WindowsPhone.Common
             WebClient webClient = new WebClient();
             webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(QueryItemsAsync_DownloadStringCompleted);
             // The subcategory travels as the user token. Only its Name and the category's Name go
-            // into the URL.
-            webClient.DownloadStringAsync(new Uri(String.Format(r_imageHttpServerItemQueryUrlFormat, category.Name, subCategory.Name, start, number, relative), UriKind.Absolute), subCategory);// pass subtag via userToken
+            // into the URL, escaped.
+            webClient.DownloadStringAsync(new Uri(String.Format(r_imageHttpServerItemQueryUrlFormat, Uri.EscapeDataString(category.Name), Uri.EscapeDataString(subCategory.Name), start, number, relative), UriKind.Absolute), subCategory);// pass subtag via userToken
         }
 
         private void QueryItemsAsync_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
@@ -115,11 +129,18 @@ namespace Torrerio.WindowsPhone.Common
             if (e.Error == null && !e.Cancelled)
             {
                 var items       = new IT();
-                items.ConsumeXml(e.Result);
-                // The "as" cast yields null if the token is not an ItemCategory.
-                items.SubCategory = e.UserState as ItemCategory;
-                queryResult.Result   = items;
-                queryResult.HasError = false;
+                try
+                {
+                    items.ConsumeXml(e.Result);
+                    // The "as" cast yields null if the token is not an ItemCategory.
+                    items.SubCategory = e.UserState as ItemCategory;
+                    queryResult.Result   = items;
+                    queryResult.HasError = false;
+                }
+                catch (Exception ex)
+                {
+                    queryResult.Error = ex;
+                }
             }
             else
             {

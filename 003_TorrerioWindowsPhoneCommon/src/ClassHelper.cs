@@ -233,8 +233,11 @@ namespace Torrerio.WindowsPhone.Common
             m_filename = filename;
             m_dataToSave = DataListSavedInFile.RawData;
             // Loading runs in the base constructor, before a derived constructor sets its own
-            // options.
+            // options. The finalizer's save is armed only once the load has succeeded, so a
+            // store whose file failed to load never overwrites that file.
+            GC.SuppressFinalize(this);
             LoadFromFile();
+            GC.ReRegisterForFinalize(this);
         }
 
         #endregion

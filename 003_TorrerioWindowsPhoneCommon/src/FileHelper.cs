@@ -246,8 +246,12 @@ namespace Torrerio.WindowsPhone.Common
         //if the destination file exits it will be overwritten.
         public static void CopyFile(string from, string to)
         {
-            // A missing source gives a null buffer here, which makes the write fail.
+            // A missing source fails before the destination is opened, so that file is kept.
             var buffer = ReadByteFrom(from);
+            if (buffer == null)
+            {
+                throw new FileNotFoundException(null, from);
+            }
             WriteTo(to, buffer, FileMode.Create);
         }
 

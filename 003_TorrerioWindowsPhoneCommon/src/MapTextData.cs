@@ -85,10 +85,16 @@ namespace Torrerio.WindowsPhone.Common
                 }
             }
 
-            // Mirroring reads Width, Height and _lines from the map as it was before rotating,
-            // because those fields change only at the end.
+            // Mirroring works on the map as rotated above, when it was rotated.
             if (doMirror)
             {
+                if (rotateNecessary)
+                {
+                    _width = newWidth;
+                    _lines = newLines;
+                    newLines = new List<string>();
+                    newWidth = 0;
+                }
                 for (int i = Height - 1; i >= 0; i--)
                 {
                     char[] newChars = new char[Width];

@@ -87,9 +87,8 @@ namespace Torrerio.WindowsPhone.Common
         }
 
         /// <summary>
-        /// A missing startString makes IndexOf -1 plus its length; pos stays above 0 when the start
-        /// string is longer than one character, so the cut falls at the wrong place. When endString
-        /// is missing, is empty, or is found at the last index, the remainder comes back uncut.
+        /// A missing or empty startString leaves the start uncut; a missing or empty endString
+        /// leaves the remainder uncut.
         /// </summary>
         public static string PickupSubString(string originalString, string startString, string endString)
         {
@@ -98,11 +97,11 @@ namespace Torrerio.WindowsPhone.Common
                 return originalString;
             }
 
-            int pos = string.IsNullOrEmpty(startString) ? 0 : originalString.IndexOf(startString) + startString.Length;
+            int pos = string.IsNullOrEmpty(startString) || originalString.IndexOf(startString) < 0 ? 0 : originalString.IndexOf(startString) + startString.Length;
             originalString = (pos <= 0) ? originalString : originalString.Substring(pos);
 
-            pos = string.IsNullOrEmpty(endString) ? originalString.Length - 1 : originalString.IndexOf(endString);
-            if (pos >= 0 && pos != originalString.Length - 1)
+            pos = string.IsNullOrEmpty(endString) ? -1 : originalString.IndexOf(endString);
+            if (pos >= 0)
             {
                 return originalString.Remove(pos);
             }

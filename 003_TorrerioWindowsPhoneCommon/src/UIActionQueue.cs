@@ -73,10 +73,14 @@ namespace Torrerio.WindowsPhone.Common
             // actions, BeginInvoke still defers the call.
             if (waitingTime.TotalMilliseconds > 0)
             {
-                // This is a one-shot timer. A period of 0 means it fires once after the delay.
-                context.Timer = new Timer(CallbackWrapper, context, (long)waitingTime.TotalMilliseconds, 0);
-                // The list keeps a reference to each pending timer until it fires.
-                _uiOperationTimerList.Add(context.Timer);
+                // This is a one-shot timer. A period of 0 means it fires once after the delay. The
+                // lock makes a timer that fires at once wait until it is stored and listed.
+                lock (_uiOperationTimerList)
+                {
+                    context.Timer = new Timer(CallbackWrapper, context, (long)waitingTime.TotalMilliseconds, 0);
+                    // The list keeps a reference to each pending timer until it fires.
+                    _uiOperationTimerList.Add(context.Timer);
+                }
             }
             else
             {
@@ -123,11 +127,13 @@ namespace Torrerio.WindowsPhone.Common
 
             if (context != null)
             {
-                if (context.Timer != null)
+                // Timer callbacks run on pool threads, so the list is only changed under its lock.
+                lock (_uiOperationTimerList)
                 {
-                    // Timer callbacks run on pool threads, so this removal can run at the same
-                    // time as an Add from QueueAction.
-                    _uiOperationTimerList.Remove(context.Timer);
+                    if (context.Timer != null)
+                    {
+                        _uiOperationTimerList.Remove(context.Timer);
+                    }
                 }
                 if (context.Callback != null)
                 {
