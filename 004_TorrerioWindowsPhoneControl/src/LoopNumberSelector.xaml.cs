@@ -38,10 +38,9 @@ namespace Torrerio.WindowsPhone.Control
         public object GetNext(object relativeTo)
         {
             int current = (int)relativeTo;
-            // Wrap is tested with >= rather than a computed next value, so with Minimum 0, Maximum
-            // 100, IncrementWith 3 the sequence goes 99, 102, 0, overshooting once before
-            // wrapping.
-            if (current >= Maximum)
+            // Wraps when the next step would pass Maximum, so with Minimum 0, Maximum 100,
+            // IncrementWith 3 the sequence goes 99, 0.
+            if (current + IncrementWith > Maximum)
                 return Minimum;
             return current + IncrementWith;
         }
@@ -49,7 +48,7 @@ namespace Torrerio.WindowsPhone.Control
         public object GetPrevious(object relativeTo)
         {
             int current = (int)relativeTo;
-            if (current <= Minimum)
+            if (current - IncrementWith < Minimum)
                 return Maximum;
             return current - IncrementWith;
         }
@@ -67,13 +66,18 @@ namespace Torrerio.WindowsPhone.Control
                 // InvalidCastException.
                 if (selectedItem != (int)value)
                 {
+                    object previous = selectedItem;
                     selectedItem = (int)value;
+                    if (SelectionChanged != null)
+                    {
+                        SelectionChanged(this, new SelectionChangedEventArgs(new object[] { previous }, new object[] { value }));
+                    }
                 }
             }
         }
 
         /// <summary>
-        /// Never raised here, so the selector is not told when SelectedItem changes.
+        /// Raised when SelectedItem changes, so the selector shows the new value.
         /// </summary>
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
     }

@@ -399,8 +399,9 @@ namespace Torrerio.WindowsPhone.Control
                 if (scoreItemArray != null)
                 {
                     // Only entries for this level are kept, sorted by score in descending order.
-                    // GameScore is compared as it is typed on ScoreItem.
-                    IEnumerable<ScoreItem> ordered = scoreItemArray.Where(k => (k.GameLevel == level)).OrderByDescending(k => k.GameScore);
+                    // GameScore is text on ScoreItem, so it is compared as a number: 100 ranks
+                    // above 9.
+                    IEnumerable<ScoreItem> ordered = scoreItemArray.Where(k => (k.GameLevel == level)).OrderByDescending(k => StringHelper.ConvertStringToInt(k.GameScore));
 
                     FillLeaderBoard(level, ordered);
 
@@ -451,6 +452,8 @@ namespace Torrerio.WindowsPhone.Control
 
         private void imgUserNameCancel_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // A submit queued for the name is dropped with the dialog.
+            m_pendingActionQueue.Clear();
             HideSettingUx();
         }
 

@@ -85,10 +85,10 @@ namespace Torrerio.WindowsPhone.Control
         /// </summary>
         private void UpdateWebBrowserSize()
         {
-            // Uses Height and Width, which are NaN unless set explicitly, so the browser size
-            // follows only explicitly sized hosts.
-            webBrowser.Height = this.Height - panelAdControl.Height;
-            webBrowser.Width = this.Width;
+            // Uses the laid-out size, so a host sized by its parent's layout is followed too.
+            // Before the first layout it is 0, and SizeChanged sets the real size.
+            webBrowser.Height = Math.Max(0, this.ActualHeight - panelAdControl.Height);
+            webBrowser.Width = this.ActualWidth;
 
             panelAdControl.SetValue(Canvas.LeftProperty, 0.0);
             panelAdControl.SetValue(Canvas.TopProperty, webBrowser.Height);
