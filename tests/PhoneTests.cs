@@ -73,7 +73,7 @@ namespace Torrerio.Tests
                 WebRequest.DefaultWebProxy = new WebProxy(backend.ProxyAddress);
                 try
                 {
-                    var client = new PhoneClient("push-test", ConstentValues.App.Name);
+                    var client = new PhoneClient("push &test", ConstentValues.App.Name);
                     var setup = new List<PushChannelSetupNotificationEventArgs>();
                     PhoneClientRegisterNotificationEventArgs registered = null;
                     var raw = new List<string>();
@@ -86,20 +86,20 @@ namespace Torrerio.Tests
                     client.BeginSetup();
                     Assert.True(SpinWait.SpinUntil(() => setup.Count == 1 && registered != null, 10000));
                     Assert.Equal(0, setup[0].ErrorCode);
-                    var channel = HttpNotificationChannel.Find("push-test_PushChannel");
+                    var channel = HttpNotificationChannel.Find("push &test_PushChannel");
                     Assert.True(channel.IsShellToastBound && channel.IsShellTileBound);
                     Assert.Null(registered.Error);
                     Assert.Equal(client.ClientId, registered.Result);
                     var registration = Assert.Single(backend.Registrations);
-                    Assert.Equal("push-test", registration.AppId);
+                    Assert.Equal("push &test", registration.AppId);
                     Assert.Equal(channel.ChannelUri.ToString(), registration.PushUrl);
 
-                    var second = new PhoneClient("push-test", ConstentValues.App.Name);
+                    var second = new PhoneClient("push &test", ConstentValues.App.Name);
                     int secondSetups = 0;
                     second.NotificationChannelSetupCompleted += (sender, e) => Interlocked.Increment(ref secondSetups);
                     second.BeginSetup();
                     Assert.True(SpinWait.SpinUntil(() => secondSetups == 1, 10000));
-                    Assert.Same(channel, HttpNotificationChannel.Find("push-test_PushChannel"));
+                    Assert.Same(channel, HttpNotificationChannel.Find("push &test_PushChannel"));
 
                     PushService.SendRaw(channel.ChannelUri, "hello");
                     PushService.SendToast(channel.ChannelUri, new Dictionary<string, string> { { "wp:Text1", "Title" }, { "wp:Text2", "Body" } });

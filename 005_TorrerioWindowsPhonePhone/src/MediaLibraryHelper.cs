@@ -11,8 +11,10 @@ namespace Torrerio.WindowsPhone.Phone
     {
         public static void SavePicture(string filename, Stream stream)
         {
-            MediaLibrary _mediaLibrary = new MediaLibrary();
-            _mediaLibrary.SavePicture(filename, stream);
+            using (MediaLibrary _mediaLibrary = new MediaLibrary())
+            {
+                _mediaLibrary.SavePicture(filename, stream);
+            }
         }
         
         public static void SavePicture(string name, WriteableBitmap bitmap)
@@ -29,7 +31,7 @@ namespace Torrerio.WindowsPhone.Phone
                 // Rewinds the stream, since writing the JPEG leaves the position at the end and
                 // the library would read nothing.
                 stream.Seek(0, SeekOrigin.Begin);
-                new MediaLibrary().SavePicture(name, stream);
+                SavePicture(name, stream);
             }
         }
         
@@ -66,7 +68,10 @@ namespace Torrerio.WindowsPhone.Phone
                         filename = "image_" + DateTimeHelper.ToyyyyMMddTHHmmssZ(DateTime.Now);
                     }
 
-                    SavePicture(filename, e.Result);
+                    using (Stream result = e.Result)
+                    {
+                        SavePicture(filename, result);
+                    }
                 }
                 catch (Exception)
                 {

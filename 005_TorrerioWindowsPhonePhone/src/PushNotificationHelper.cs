@@ -134,13 +134,13 @@ namespace Torrerio.WindowsPhone.Phone
         private void SubscribeToService()
         {
             // When no channel exists, a fixed placeholder push URL is sent so the backend still
-            // records the client.
+            // records the client. Each text value is escaped for the query string.
             string url = string.Format(m_urlFormat, 
-                ClientId, // clientId={0}
-                m_appId, // appId={1}
-                m_appName, // appName={2}
-                m_httpChannel == null ? "http://fake.phoneclient.example" : m_httpChannel.ChannelUri.ToString(), // pushUrl={3}
-                DateTime.Now.ToString(), //clientTime={4}
+                Uri.EscapeDataString(ClientId), // clientId={0}
+                Uri.EscapeDataString(m_appId), // appId={1}
+                Uri.EscapeDataString(m_appName), // appName={2}
+                Uri.EscapeDataString(m_httpChannel == null ? "http://fake.phoneclient.example" : m_httpChannel.ChannelUri.ToString()), // pushUrl={3}
+                Uri.EscapeDataString(DateTime.Now.ToString()), //clientTime={4}
                 IsTrial, //isTrial={5}
                 m_defaultDataBlob
                 );
@@ -294,8 +294,13 @@ namespace Torrerio.WindowsPhone.Phone
             }
             catch (Exception)
             {
-                // On failure, registration is still attempted, with the placeholder URL if no
+                // A channel that failed before it got its URI is dropped, so a later BeginSetup
+                // tries again. Registration is still attempted, with the placeholder URL if no
                 // channel is held; a second failure is dropped.
+                if (m_httpChannel != null && m_httpChannel.ChannelUri == null)
+                {
+                    m_httpChannel = null;
+                }
                 try
                 {
                     OnPushChannelSetup();

@@ -29,8 +29,11 @@ namespace Torrerio.WindowsPhone.Phone
         public static void PlaySound(string file)
         {
             // The path is relative to the app package, and a missing file throws.
-            System.IO.Stream stream = TitleContainer.OpenStream(file);
-            SoundEffect se = SoundEffect.FromStream(stream);
+            SoundEffect se;
+            using (System.IO.Stream stream = TitleContainer.OpenStream(file))
+            {
+                se = SoundEffect.FromStream(stream);
+            }
             // XNA requires a dispatcher update before playing sound outside an XNA game loop.
             FrameworkDispatcher.Update();
             se.Play();
