@@ -350,6 +350,10 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                     {
                         this.textEvent1.Text = null;
                         this.textMark1.Text = null;
+                        this.textEvent2.Text = null;
+                        this.textMark2.Text = null;
+                        this.textEvent3.Text = null;
+                        this.textMark3.Text = null;
 
                         border.Style = (Style)App.Current.Resources["styleMonthDayBorder"];
                     }

@@ -79,9 +79,9 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
         {
             if (m_currentTime.Year > 1900)
             {
-                // Unlike the year picker's tap, this doesn't clamp the day, so a 29 February start
-                // leads to a year where that date may not exist.
-                m_currentTime = new DateTime(m_currentTime.Year - gridYears.Children.Count, m_currentTime.Month, m_currentTime.Day);
+                // AddYears clamps the day, so a 29 February start pages back to 28 February in a
+                // year such as 1900 that has no 29 February.
+                m_currentTime = m_currentTime.AddYears(-gridYears.Children.Count);
                 FillYears();
             }
         }

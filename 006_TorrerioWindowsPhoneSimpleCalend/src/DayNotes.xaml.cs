@@ -151,6 +151,8 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
             // other information
 
+            // The second line is cleared first, since only one of the two lines may be set below.
+            txtInfor2.Text = null;
             var _txtInforCurrent = txtInfor1;
 
             _txtInforCurrent.Text = new YearUsHolidayEventHelper(m_currentTime.Year).GetDateEvent(m_currentTime);
