@@ -1,7 +1,7 @@
 // Stand-in for the phone's shell (Microsoft.Phone.Shell): the application service's state and
 // idle detection, and the Start screen's tiles. Tiles are kept in memory, the first being the
 // primary tile; each Create or Update prints the tile's link, count and image links, as the Start
-// screen would show them, and a tile keeps the last data it was given.
+// screen would show them. As on the phone, a value left null in the data keeps what the tile shows.
 using System;
 using System.Collections.Generic;
 
@@ -82,7 +82,7 @@ namespace Microsoft.Phone.Shell
         public Uri NavigationUri { get; private set; }
 
         /// <summary>
-        /// What the tile shows: the last data it was given.
+        /// What the tile shows: each value as last given.
         /// </summary>
         public StandardTileData Data { get; private set; }
 
@@ -95,7 +95,16 @@ namespace Microsoft.Phone.Shell
 
         public void Update(ShellTileData data)
         {
-            Data = (StandardTileData)data;
+            var update = (StandardTileData)data;
+            Data = new StandardTileData
+            {
+                Title = update.Title ?? Data?.Title,
+                BackgroundImage = update.BackgroundImage ?? Data?.BackgroundImage,
+                Count = update.Count ?? Data?.Count,
+                BackTitle = update.BackTitle ?? Data?.BackTitle,
+                BackBackgroundImage = update.BackBackgroundImage ?? Data?.BackBackgroundImage,
+                BackContent = update.BackContent ?? Data?.BackContent,
+            };
             Console.WriteLine("[tile] {0} count {1} front {2} back {3}", NavigationUri, Data.Count, Data.BackgroundImage?.OriginalString, Data.BackBackgroundImage?.OriginalString);
         }
     }

@@ -40,9 +40,10 @@ namespace Torrerio.Tests
             Assert.Equal(new[] { "call bank", "dentist" }, Subjects(lists.GetForCurrentDay(c_day)));
             Assert.Empty(lists.GetForCurrentDay(c_day.AddDays(1)));
 
-            lists.InsertOrUpdate(first.ID, new NoteEntity(" dentist at 10 ") { StartDate = c_day.AddHours(9) });
+            lists.InsertOrUpdate(first.ID, new NoteEntity(" dentist at 10 ") { StartDate = c_day.AddHours(9), Content = "bring the card" });
             lists.Complete(second.ID, true);
             Assert.Equal(new[] { "dentist at 10" }, Subjects(new DateNoteLists().GetNotCompleteForCurrentDay(c_day)));
+            Assert.Equal("bring the card", new DateNoteLists()[first.ID].Content);
 
             lists.Remove(first.ID);
             var reread = new DateNoteLists();

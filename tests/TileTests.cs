@@ -51,7 +51,7 @@ namespace Torrerio.Tests
             lists.Complete(second.ID, true);
             RunAgent();
             Assert.Equal(0, ShellTile.ActiveTiles.First().Data.Count);
-            Assert.Null(ShellTile.ActiveTiles.First().Data.BackBackgroundImage);
+            Assert.Equal(string.Empty, ShellTile.ActiveTiles.First().Data.BackBackgroundImage.OriginalString);
         }
 
         [Fact]
@@ -66,6 +66,7 @@ namespace Torrerio.Tests
             ShellTileHelper.CreateSecondaryTile(day, "DayNotes.xaml");
             var tile = ShellTile.ActiveTiles.Single(x => x.NavigationUri.ToString() == link);
             Assert.Equal(1, tile.Data.Count);
+            Assert.EndsWith("GetSimpleCalendarImage&dateTime=02%2F14%2F2026", tile.Data.BackgroundImage.OriginalString);
 
             lists.Complete(note.ID, true);
             ShellTileHelper.UpdateSecondaryTiles();

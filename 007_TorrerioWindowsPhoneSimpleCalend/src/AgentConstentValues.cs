@@ -1,6 +1,7 @@
 namespace Torrerio.WindowsPhone.SimpleCalendar
 {
     using System;
+    using System.Globalization;
 
     public static class AgentConstentValues
     {
@@ -27,9 +28,9 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
             public static string GetLiveTileUriString(DateTime dateTime)
             {
-                // The date is written in the phone's short date format, so the string differs by
-                // culture.
-                return string.Format(LiveTileWithDateUriFormat, dateTime.ToShortDateString());
+                // The date is written in the invariant short date format (MM/dd/yyyy), whatever
+                // the phone's culture, and escaped for the query string.
+                return string.Format(LiveTileWithDateUriFormat, Uri.EscapeDataString(dateTime.ToString("d", CultureInfo.InvariantCulture)));
             }
         }
 

@@ -117,6 +117,8 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             StartDate = note.StartDate;
             EndDate = note.EndDate;
             Complete = note.Complete;
+            Content = note.Content;
+            ExtraInfo = note.ExtraInfo;
 
             ReminderTime = note.ReminderTime;
             IsReminderSet = note.IsReminderSet;

@@ -36,8 +36,8 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                         // writes below show.
                         string raw_live = FileHelper.ReadFromNE("SimpleCalendar_LiveTileUrl");
                         string raw_back = FileHelper.ReadFromNE("SimpleCalendar_BackTileUrl");
-                        // With no open notes this is empty, so the tile's back picture is set to
-                        // null.
+                        // With no open notes this is empty, so the tile's back picture is cleared
+                        // with an empty link (null would leave the old picture).
                         string live = notCompleteNotes.Count() > 0 ? BuildBackBackgroundImageUrl(DateNoteLists.GenerateUrlParameterString(notCompleteNotes)) : string.Empty;
                         string back = string.Format("http://calendar-images.example/services/phoneclientservice/GenerateDateImage.aspx?function=GetSimpleCalendarImage&clientId={0}", SettingHelper.ClientId);
                         // Compares each new link with the stored link that the writes below put
@@ -50,7 +50,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                                 BackgroundImage = string.IsNullOrEmpty(back) ? null : new Uri(back, UriKind.Absolute),
                                 Count = notCompleteNotes.Count(),
                                 BackTitle = string.Empty,
-                                BackBackgroundImage = string.IsNullOrEmpty(live) ? null : new Uri(live, UriKind.Absolute),
+                                BackBackgroundImage = string.IsNullOrEmpty(live) ? new Uri(string.Empty, UriKind.Relative) : new Uri(live, UriKind.Absolute),
                                 BackContent = string.Empty,
                             };
                             tile.Update(data);
@@ -103,7 +103,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                                     BackgroundImage = string.IsNullOrEmpty(back) ? null : new Uri(back, UriKind.Absolute),
                                     Count = notCompleteNotes.Count(),
                                     BackTitle = string.Empty,
-                                    BackBackgroundImage = string.IsNullOrEmpty(live) ? null : new Uri(live, UriKind.Absolute),
+                                    BackBackgroundImage = string.IsNullOrEmpty(live) ? new Uri(string.Empty, UriKind.Relative) : new Uri(live, UriKind.Absolute),
                                     BackContent = string.Empty,
                                 };
                                 tile.Update(data);
@@ -144,7 +144,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                         BackgroundImage = string.IsNullOrEmpty(live) ? null : new Uri(live, UriKind.Absolute),
                         Count = notCompleteNotes.Count(),
                         BackTitle = string.Empty,
-                        BackBackgroundImage = string.IsNullOrEmpty(back) ? null : new Uri(back, UriKind.Absolute),
+                        BackBackgroundImage = string.IsNullOrEmpty(back) ? new Uri(string.Empty, UriKind.Relative) : new Uri(back, UriKind.Absolute),
                         BackContent = string.Empty,
                     };
                     if (tile != null)
