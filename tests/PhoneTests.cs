@@ -161,7 +161,7 @@ namespace Torrerio.Tests
         {
             var holidays = new YearUsHolidayEventHelper(2012);
             Assert.Equal("USHoliday-20120101T000000Z-20121231T000000Z", holidays.EventFilename);
-            Assert.Contains("CalendarName=USHoliday&startTime=", holidays.EventWebServiceUri.ToString());
+            Assert.EndsWith("CalendarName=USHoliday&startTime=01%2F01%2F2012%2000%3A00%3A00&endTime=12%2F31%2F2012%2000%3A00%3A00", holidays.EventWebServiceUri.AbsoluteUri);
             EventXmlHelper.SetEventXml(holidays.EventFilename,
                 "<events><group><item EventStartTime='2012-07-04' EventEndTime='2012-07-05' EventSummary='Independence Day'/></group></events>");
             Assert.Equal("Independence Day", holidays.GetDateEvent(new DateTime(2012, 7, 4, 12, 0, 0)));

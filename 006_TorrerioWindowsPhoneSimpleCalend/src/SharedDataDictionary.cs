@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Torrerio.WindowsPhone.Common;
 using Torrerio.WindowsPhone.Phone;
 using System.Linq;
@@ -176,9 +177,9 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
         public Uri EventWebServiceUri
         {
-            // Formats the dates using DateTime's default string, not the yyyyMMdd form used for
-            // the cache key.
-            get { return new Uri(string.Format(m_eventWebServiceUriFormat, m_currentHolidayCategory, DateTimeHelper.GetYearFirstDay(m_currentDateTime), DateTimeHelper.GetYearLastDay(m_currentDateTime))); }
+            // Formats the dates using the invariant culture's default string, escaped, whatever the
+            // phone's culture; not the yyyyMMdd form used for the cache key.
+            get { return new Uri(string.Format(m_eventWebServiceUriFormat, m_currentHolidayCategory, Uri.EscapeDataString(DateTimeHelper.GetYearFirstDay(m_currentDateTime).ToString(CultureInfo.InvariantCulture)), Uri.EscapeDataString(DateTimeHelper.GetYearLastDay(m_currentDateTime).ToString(CultureInfo.InvariantCulture)))); }
         }
     }
 
