@@ -97,7 +97,8 @@ namespace Torrerio.WindowsPhone.Common
                 return originalString;
             }
 
-            int pos = string.IsNullOrEmpty(startString) || originalString.IndexOf(startString) < 0 ? 0 : originalString.IndexOf(startString) + startString.Length;
+            int pos = string.IsNullOrEmpty(startString) ? -1 : originalString.IndexOf(startString);
+            pos = (pos < 0) ? 0 : pos + startString.Length;
             originalString = (pos <= 0) ? originalString : originalString.Substring(pos);
 
             pos = string.IsNullOrEmpty(endString) ? -1 : originalString.IndexOf(endString);
