@@ -148,10 +148,9 @@ namespace Torrerio.ManagedCommon.Algorithm
                 }
                 if (queue.Count > 0)
                 {
-                    IGraphicPoint temp = queue.Dequeue();
-                    start = temp;
+                    start = queue.Dequeue();
                     //dequeued is null
-                    if (temp == null)
+                    if (start == null)
                     {
                         break;
                     }
@@ -166,8 +165,7 @@ namespace Torrerio.ManagedCommon.Algorithm
             // naturally or the callback stopped it.
             while (queueUnVisited.Count > 0)
             {
-                IGraphicPoint temp = queueUnVisited.Dequeue();
-                temp.Visited = false;
+                queueUnVisited.Dequeue().Visited = false;
             }
         }
 
@@ -291,8 +289,8 @@ namespace Torrerio.ManagedCommon.Algorithm
                             // The diagonal is a zero-length path whose previous and first are the
                             // cell itself. These entries already have HasValidFirst set, so the
                             // first-step pass skips them.
-                            _pathArray[i, j].Previous = (ushort)i;
-                            _pathArray[i, j].First = (ushort)i;
+                            _pathArray[i, j].Previous = i;
+                            _pathArray[i, j].First = i;
                         }
                     }
             }

@@ -92,18 +92,18 @@ namespace Torrerio.ManagedCommon.Algorithm
 		{
 			IGraphicPoint result = start.GetFirstNeighbor( end );
 			double shortest = double.MaxValue;
-			IGraphicPoint temp = result;
+			IGraphicPoint nearest = result;
 			while( result != null )
 			{
 				double distance = LineHelper.GetDistance( result.Position , end.Position );
 				if( distance < shortest )
 				{
 					shortest = distance;
-					temp = result;
+					nearest = result;
 				}
 				result = start.GetNextNeighbor();
 			}
-			return temp;
+			return nearest;
 		}
 
 		public static LineDirection GetMovingPacmanDirection( IGraphicPoint start , IGraphicPoint end )

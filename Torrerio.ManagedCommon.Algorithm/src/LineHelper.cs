@@ -48,14 +48,10 @@ namespace Torrerio.ManagedCommon.Algorithm
 
         public static double GetDistance(Point p1, Point p2)
         {
-            double distance = 0.0;
-
             double xOffset = Math.Abs(p1.X - p2.X);
             double yOffset = Math.Abs(p1.Y - p2.Y);
 
-            distance = Math.Sqrt(xOffset * xOffset + yOffset * yOffset);
-
-            return distance;
+            return Math.Sqrt(xOffset * xOffset + yOffset * yOffset);
         }
 
         private static Random s_random = new Random();
