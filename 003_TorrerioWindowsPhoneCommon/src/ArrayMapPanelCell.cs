@@ -16,7 +16,7 @@ namespace Torrerio.WindowsPhone.Common
 
         public ArrayMapPanel MapPanel
         {
-            get { return _puzzlePieceCollection as ArrayMapPanel;  }
+            get { return _graph as ArrayMapPanel;  }
         }
 
         public Size Size

@@ -15,7 +15,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         private const ushort c_distanceBetweenNeighbor = 1;
 
         private object _syncObject;
-        private ArrayGraphCell[] _listPuzzlePieces;
+        private ArrayGraphCell[] _cells;
         private int _xDimension;
         private int _yDimension;
 
@@ -24,7 +24,7 @@ namespace Torrerio.ManagedCommon.Algorithm
             _syncObject = new object();
             // Size is fixed here. Changing XDimension or YDimension later changes index arithmetic
             // but does not resize the array.
-            _listPuzzlePieces = new ArrayGraphCell[xDimension * yDimension];
+            _cells = new ArrayGraphCell[xDimension * yDimension];
             _xDimension = xDimension;
             _yDimension = yDimension;
         }
@@ -57,11 +57,11 @@ namespace Torrerio.ManagedCommon.Algorithm
         {
             get
             {               
-                return _listPuzzlePieces[i];
+                return _cells[i];
             }
             set
             {               
-                _listPuzzlePieces[i]=value;
+                _cells[i]=value;
             }
         }
 
@@ -69,7 +69,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         {
             get
             {             
-                return _listPuzzlePieces.Length;
+                return _cells.Length;
             }
         }
 
@@ -77,7 +77,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         {
             get
             {
-                return _listPuzzlePieces;
+                return _cells;
             }
         }
 
@@ -99,7 +99,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         }
         public bool IsValidPoint(int i)
         {
-            return i >= 0 && i < _listPuzzlePieces.Length;
+            return i >= 0 && i < _cells.Length;
         }
         public bool IsValidPoint(Point p)
         {
@@ -163,7 +163,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         private readonly int _y;
         private readonly int _xMargin;
         private readonly int _yMargin;
-        protected readonly ArrayGraph _puzzlePieceCollection;
+        protected readonly ArrayGraph _graph;
 
         private bool _visited;
         private int _neighborCounter;
@@ -172,7 +172,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         {
             _x = x;
             _y = y;          
-            _puzzlePieceCollection = collection;
+            _graph = collection;
             _neighborCounter = 0;
             _targetAreaIndex = AreaIndex.up_right;
             _xMargin = xMargin;
@@ -259,7 +259,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         {
             get
             {
-                return _puzzlePieceCollection.XDimension;
+                return _graph.XDimension;
             }
         }
 
@@ -267,7 +267,7 @@ namespace Torrerio.ManagedCommon.Algorithm
         {
             get
             {
-                return _puzzlePieceCollection.YDimension;
+                return _graph.YDimension;
             }
         }
         public Point Position
@@ -362,16 +362,16 @@ namespace Torrerio.ManagedCommon.Algorithm
             switch (direction)
             {
                 case LineDirection.Left :
-                    result = _x > 0 ? _puzzlePieceCollection[_x - 1, _y] : null;
+                    result = _x > 0 ? _graph[_x - 1, _y] : null;
                     break;
                 case LineDirection.Up:
-                    result = _y > 0 ? _puzzlePieceCollection[_x, _y - 1] : null;
+                    result = _y > 0 ? _graph[_x, _y - 1] : null;
                     break;
                 case LineDirection.Right:
-                    result = _x < XDimension - 1 ? _puzzlePieceCollection[_x + 1, _y] : null;
+                    result = _x < XDimension - 1 ? _graph[_x + 1, _y] : null;
                     break;
                 case LineDirection.Down:
-                    result = _y < YDimension - 1 ? _puzzlePieceCollection[_x,_y+1] : null;
+                    result = _y < YDimension - 1 ? _graph[_x,_y+1] : null;
                     break;
             }
             return result;
@@ -465,16 +465,16 @@ namespace Torrerio.ManagedCommon.Algorithm
             switch (r_neighborIndexByArea[((int)_targetAreaIndex)][_neighborCounter])
             {
                 case NeighborIndex.left:
-                    result = _x > 0 ? _puzzlePieceCollection[_x - 1, _y] : null;
+                    result = _x > 0 ? _graph[_x - 1, _y] : null;
                     break;
                 case NeighborIndex.top:
-                    result = _y > 0 ? _puzzlePieceCollection[_x, _y - 1] : null;
+                    result = _y > 0 ? _graph[_x, _y - 1] : null;
                     break;
                 case NeighborIndex.right:
-                    result = _x < XDimension - 1 ? _puzzlePieceCollection[_x + 1, _y] : null;
+                    result = _x < XDimension - 1 ? _graph[_x + 1, _y] : null;
                     break;
                 case NeighborIndex.down:
-                    result = _y < YDimension - 1 ? _puzzlePieceCollection[_x,_y+1] : null;
+                    result = _y < YDimension - 1 ? _graph[_x,_y+1] : null;
                     break;
             }
             return result;
