@@ -68,7 +68,7 @@ namespace Torrerio.WindowsPhone.Common
                     _content.SetValue(Canvas.TopProperty, 0.0);
                     _content.SetValue(Canvas.LeftProperty, 0.0);
                     // Z 100 keeps content above the background text (1) and the border (3).
-                    _content.SetValue(Canvas.ZIndexProperty, 100);
+                    _content.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.Content);
                     _cvsCell.Children.Add(_content);
                 }
             }

@@ -48,10 +48,10 @@ namespace Torrerio.WindowsPhone.Common
             // element stays on top at 101.
             foreach (UIElement e in _cvsCell.Children)
             {
-                e.SetValue(Canvas.ZIndexProperty, 100);
+                e.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.Content);
             }
 
-            content.SetValue(Canvas.ZIndexProperty, 101);
+            content.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.ActiveContent);
         }
 
         public Border Border
@@ -68,7 +68,7 @@ namespace Torrerio.WindowsPhone.Common
 
                 if (_border != null)
                 {
-                    _border.SetValue(Canvas.ZIndexProperty, 3);
+                    _border.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.Border);
                     _border.Width = Size.Width;
                     _border.Height = Size.Height;
 
@@ -91,7 +91,7 @@ namespace Torrerio.WindowsPhone.Common
 
                 if (_backgroundText != null)
                 {
-                    _backgroundText.SetValue(Canvas.ZIndexProperty, 1);
+                    _backgroundText.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.backgroundText);
                     _backgroundText.Width = Size.Width;
                     _backgroundText.Height = Size.Height;
 

@@ -46,7 +46,7 @@ namespace Torrerio.WindowsPhone.Common
 
                 content.SetValue(Canvas.TopProperty, 0.0);
                 content.SetValue(Canvas.LeftProperty, 0.0);
-                content.SetValue(Canvas.ZIndexProperty, 100);
+                content.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.Content);
                 _cvsCell.Children.Add(content);
             }
         }

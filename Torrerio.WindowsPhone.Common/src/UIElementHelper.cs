@@ -52,7 +52,7 @@ namespace Torrerio.WindowsPhone.Common
         public static void Hide(this UIElement element)
         {
             element.Visibility = Visibility.Collapsed;
-            element.SetValue(Canvas.ZIndexProperty, -100);
+            element.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.BottomZIndex);
         }
 
         public static void Highlight(UIElement element)
@@ -70,12 +70,12 @@ namespace Torrerio.WindowsPhone.Common
         /// </summary>
         public static void BringToForeground(UIElement element)
         {
-            element.SetValue(Canvas.ZIndexProperty, 200);
+            element.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.TopZIndex);
         }
 
         public static void SetToBackground(UIElement element)
         {
-            element.SetValue(Canvas.ZIndexProperty, -100);
+            element.SetValue(Canvas.ZIndexProperty, (int)UIElementZIndex.BottomZIndex);
         }
 
         public static List<T> GetChildren<T>(Panel element) where T: UIElement
