@@ -45,18 +45,18 @@ namespace Torrerio.WindowsPhone.Common
             switch (diretion)
             {
                 case LineDirection.Down:
-                    return new Point((double)X , (double)Y + 1 );
+                    return new Point(X , Y + 1 );
                 case LineDirection.Left :
-                    return new Point((double)X - 1, (double)Y);
+                    return new Point(X - 1, Y);
                 case LineDirection.Right :
-                    return new Point((double)X + 1, (double)Y);
+                    return new Point(X + 1, Y);
                 case LineDirection.Up :
-                    return new Point((double)X , (double)Y - 1);
+                    return new Point(X , Y - 1);
                 default:
                     break;
             }
 
-            return new Point((double)X, (double)Y);
+            return new Point(X, Y);
         }
 
     }

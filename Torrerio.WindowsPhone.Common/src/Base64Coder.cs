@@ -57,9 +57,7 @@ namespace Torrerio.WindowsPhone.Common
         public static string Encode(string data, string encoderName)
         {
             Encoding encoding = CreateEncoder(encoderName);
-            // This array is replaced on the next line by the one GetBytes returns.
-            byte[] enc = new byte[data.Length];
-            enc = encoding.GetBytes(data);
+            byte[] enc = encoding.GetBytes(data);
             string dataEncoded = Convert.ToBase64String(enc);
             return dataEncoded;
         }
@@ -96,8 +94,7 @@ namespace Torrerio.WindowsPhone.Common
         /// <returns></returns>
         public static string UTF8Encode(string data)
         {
-            byte[] enc = new byte[data.Length];
-            enc = Encoding.UTF8.GetBytes(data);
+            byte[] enc = Encoding.UTF8.GetBytes(data);
             string dataEncoded = Convert.ToBase64String(enc);
             return dataEncoded;
         }

@@ -451,7 +451,7 @@ namespace Torrerio.WindowsPhone.Common
         /// </summary>
         public static bool IsNewHighScore(T scoreBoardlevel, ulong score)
         {
-            return score > GetScore(scoreBoardlevel) ? true : false;
+            return score > GetScore(scoreBoardlevel);
         }
 
         public static void SetScoreIfNewHigh(T scoreBoardlevel, ulong score)

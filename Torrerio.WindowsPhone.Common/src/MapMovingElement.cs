@@ -72,7 +72,7 @@ namespace Torrerio.WindowsPhone.Common
             var path = GetMovingPath(value);
             // A usable path holds at least the start and one more point, so a path of length one
             // (already at the target) counts as not movable.
-            return path != null && path.Count() >= 2 ? true : false;
+            return path != null && path.Count() >= 2;
         }
 
         /// <summary>

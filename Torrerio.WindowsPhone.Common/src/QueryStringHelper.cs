@@ -80,7 +80,7 @@ namespace Torrerio.WindowsPhone.Common
         public static string AppendValueToUri(string uri, string key, string value)
         {
             // Assumes the uri already has a query part, because it always adds '&' and never '?'.
-            return (uri = uri + "&" + key + "=" + StringHelper.EscapeAmpersand(value));
+            return uri + "&" + key + "=" + StringHelper.EscapeAmpersand(value);
         }
     }
 }

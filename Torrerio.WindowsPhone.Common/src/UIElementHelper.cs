@@ -26,7 +26,7 @@ namespace Torrerio.WindowsPhone.Common
 
         public static void Move(FrameworkElement element, Point delta, double scale, FrameworkElement frame)
         {
-            Move(element, delta.X, delta.Y, scale, new Rect(0, 0, (double)frame.Width, (double)frame.Height));
+            Move(element, delta.X, delta.Y, scale, new Rect(0, 0, frame.Width, frame.Height));
         }
 
         public static void Show(this UIElement element)
@@ -124,10 +124,10 @@ namespace Torrerio.WindowsPhone.Common
         /// </summary>
         public static Point GetCenterPointCoordinateInCanvas(FrameworkElement uiElement)
         {
-            Point userWarriorCord = new Point(((double)uiElement.GetValue(Canvas.LeftProperty))
+            Point topLeft = new Point(((double)uiElement.GetValue(Canvas.LeftProperty))
                 , ((double)uiElement.GetValue(Canvas.TopProperty)));
 
-            return new Point(userWarriorCord.X + uiElement.Width / 2, userWarriorCord.Y + uiElement.Height / 2);
+            return new Point(topLeft.X + uiElement.Width / 2, topLeft.Y + uiElement.Height / 2);
         }
     }
 }
