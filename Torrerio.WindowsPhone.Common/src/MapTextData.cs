@@ -10,8 +10,8 @@ namespace Torrerio.WindowsPhone.Common
     /// </summary>
     public class MapTextData
     {
-        public const char c_seperator1 = '\n';
-        public const char c_seperator2 = '\r';
+        public const char c_lineFeed = '\n';
+        public const char c_carriageReturn = '\r';
         public const char c_wall_sign = '#';
         public const char c_empty = ' ';
 
@@ -121,7 +121,7 @@ namespace Torrerio.WindowsPhone.Common
         {
             var result = new List<MapTextData>();
 
-            var lines = s.Split(new char[] { c_seperator1, c_seperator2 }, StringSplitOptions.RemoveEmptyEntries);
+            var lines = s.Split(new char[] { c_lineFeed, c_carriageReturn }, StringSplitOptions.RemoveEmptyEntries);
 
             MapTextData curMapTextData = null;
             foreach (var line in lines)
