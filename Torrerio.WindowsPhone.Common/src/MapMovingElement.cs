@@ -103,8 +103,8 @@ namespace Torrerio.WindowsPhone.Common
             _map.MoveElementTo(this,xCenterPixel, yCenterPixel);
             // The container is recomputed from the new center pixel, so crossing a cell boundary
             // hands the figure over to the next cell.
-            Point PixelPosition = _map.MapPixelPositionToCell(xCenterPixel, yCenterPixel);
-            _container = _map[PixelPosition] as ArrayMapPanelElementCellFrame;
+            Point cellPosition = _map.MapPixelPositionToCell(xCenterPixel, yCenterPixel);
+            _container = _map[cellPosition] as ArrayMapPanelElementCellFrame;
         }
 
         public virtual bool CanMoveTo(LineDirection direction)

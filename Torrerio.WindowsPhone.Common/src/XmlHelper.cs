@@ -66,8 +66,7 @@ namespace Torrerio.WindowsPhone.Common
             DateTime value = DateTime.MinValue;
             if (xAttribute != null)
             {
-                var tempV = xAttribute.Value;
-                DateTime.TryParse(tempV, out value);
+                DateTime.TryParse(xAttribute.Value, out value);
             }
 
             return value;
