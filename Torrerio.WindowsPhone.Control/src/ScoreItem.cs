@@ -113,16 +113,16 @@ namespace Torrerio.WindowsPhone.Control
 
             // The query is lazy and is evaluated twice, once by Count and once by the loop, so
             // each item is parsed twice.
-            ScoreItem[] newsItemList = new ScoreItem[items.Count()];
+            ScoreItem[] scoreItemList = new ScoreItem[items.Count()];
             int i = 0;
             foreach (var item in items)
             {
-                newsItemList[i] = new ScoreItem(item.Id, item.appId, item.appName, item.appVersion, item.deviceId
+                scoreItemList[i] = new ScoreItem(item.Id, item.appId, item.appName, item.appVersion, item.deviceId
                     , item.userName, item.gameLevel, item.gameScore);
                 i++;
             }
 
-            return newsItemList;
+            return scoreItemList;
         }
 
 
