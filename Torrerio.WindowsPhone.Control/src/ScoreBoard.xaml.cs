@@ -90,8 +90,8 @@ namespace Torrerio.WindowsPhone.Control
 
             // The text states a range of 6 to 10. The limit of 10 is enforced here by MaxLength,
             // and the minimum of 6 is passed to SafePadRandom on confirm.
-            tbkInputUserName.Text = string.Format(c_inputUserNameTextFormat, 6, 10);
-            tbxUserName.MaxLength = 10;
+            tbkInputUserName.Text = string.Format(c_inputUserNameTextFormat, SettingHelper.UserName.MinLength, SettingHelper.UserName.MaxLength);
+            tbxUserName.MaxLength = SettingHelper.UserName.MaxLength;
             // A name is generated only for display. m_userName stays empty, so the first submit
             // still asks the user to confirm it.
             tbxUserName.Text = string.IsNullOrEmpty(m_userName) ? SettingHelper.UserName.GenerateUserName() : m_userName;
@@ -240,11 +240,11 @@ namespace Torrerio.WindowsPhone.Control
 
                 foreach (var level in m_levelList)
                 {
-                    WebClient m_downloadScoreClient = new WebClient();
-                    m_downloadScoreClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(m_downloadScoreClient_DownloadStringCompleted);
+                    WebClient downloadScoreClient = new WebClient();
+                    downloadScoreClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(downloadScoreClient_DownloadStringCompleted);
                     // One WebClient is created per level, so all levels are requested in parallel.
                     // The level string travels as user state to identify the response.
-                    m_downloadScoreClient.DownloadStringAsync(new Uri(string.Format(c_scoreServiceQueryFormat, m_appId, level), UriKind.Absolute), level);
+                    downloadScoreClient.DownloadStringAsync(new Uri(string.Format(c_scoreServiceQueryFormat, m_appId, level), UriKind.Absolute), level);
 
                     // The counter is raised once per level. With an empty level list it stays
                     // zero, and the progress notice stays visible because no completion handler
@@ -296,7 +296,7 @@ namespace Torrerio.WindowsPhone.Control
             scoreTextBlock.Width = c_scoreValueWidth;
             // Without a level, the score takes the left slot. With a level, it is right aligned:
             // 480 - 200 - 40 = 240.
-            scoreTextBlock.SetValue(Canvas.LeftProperty, (level != null) ? (double)(c_scoreItemWidth - c_scoreValueWidth - c_scoreItemRightMarging) : c_scoreItemLeftMarging);
+            scoreTextBlock.SetValue(Canvas.LeftProperty, (level != null) ? c_scoreItemWidth - c_scoreValueWidth - c_scoreItemRightMarging : c_scoreItemLeftMarging);
             scoreTextBlock.Style = TextStyle;
             itemCanvas.Children.Add(scoreTextBlock);
 
@@ -307,7 +307,7 @@ namespace Torrerio.WindowsPhone.Control
                 userNameTextBlock.Width = c_scoreUserNameWidth;
                 // The user name sits at 480 - 200 - 40 = 240, the same slot a score uses when a
                 // level is shown, so leader board rows are built with a null level.
-                userNameTextBlock.SetValue(Canvas.LeftProperty, (double)(c_scoreItemWidth - c_scoreUserNameWidth - c_scoreItemRightMarging));
+                userNameTextBlock.SetValue(Canvas.LeftProperty, c_scoreItemWidth - c_scoreUserNameWidth - c_scoreItemRightMarging);
                 userNameTextBlock.Style = TextStyle;
                 itemCanvas.Children.Add(userNameTextBlock);
             }
@@ -381,7 +381,7 @@ namespace Torrerio.WindowsPhone.Control
             
         }
 
-        private void m_downloadScoreClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
+        private void downloadScoreClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
             // The count drops for every completion, including failed or cancelled ones, so the
             // progress notice is hidden and completion is raised once the last pending request
@@ -426,7 +426,7 @@ namespace Torrerio.WindowsPhone.Control
         {
             // The stored name is the padded result, and the text box is updated to show the same
             // value.
-            m_userName = tbxUserName.Text.SafePadRandom(6);
+            m_userName = tbxUserName.Text.SafePadRandom(SettingHelper.UserName.MinLength);
             SettingHelper.UserName.Value = m_userName;
 
             tbxUserName.Text = m_userName;
