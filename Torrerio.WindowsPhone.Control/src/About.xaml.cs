@@ -171,7 +171,7 @@ namespace Torrerio.WindowsPhone.Control
             TextBlock textLine = sender as TextBlock;
             if (textLine != null)
             {
-                Microsoft.Phone.Tasks.EmailComposeTask email = new EmailComposeTask();
+                EmailComposeTask email = new EmailComposeTask();
                 email.To = this.Email;
                 email.Body = "";
                 email.Subject = "Questions about " + this.ProductName + " " + this.Version;
@@ -185,7 +185,7 @@ namespace Torrerio.WindowsPhone.Control
             if (textLine != null)
             {
                 // A new helper is created per tap; nothing is kept between taps.
-                Torrerio.WindowsPhone.Phone.MarketplaceHelper helper = new Torrerio.WindowsPhone.Phone.MarketplaceHelper();
+                MarketplaceHelper helper = new MarketplaceHelper();
                 helper.ShowProducts();
             }    
 
