@@ -28,18 +28,18 @@ namespace Torrerio.WindowsPhone.Phone
         /// <summary>
         /// Created eagerly, so the lazy branch below does not set ContentType on this instance.
         /// </summary>
-        MarketplaceSearchTask m_arketplaceLauncher = new MarketplaceSearchTask();
+        MarketplaceSearchTask m_marketplaceLauncher = new MarketplaceSearchTask();
 
         public MarketplaceSearchTask MarketSearch
         {
             get
             {
-                if (m_arketplaceLauncher == null)
+                if (m_marketplaceLauncher == null)
                 {
-                    m_arketplaceLauncher = new MarketplaceSearchTask();
-                    m_arketplaceLauncher.ContentType = MarketplaceContentType.Applications;
+                    m_marketplaceLauncher = new MarketplaceSearchTask();
+                    m_marketplaceLauncher.ContentType = MarketplaceContentType.Applications;
                 }
-                return m_arketplaceLauncher;
+                return m_marketplaceLauncher;
             }
         }
 

@@ -11,9 +11,9 @@ namespace Torrerio.WindowsPhone.Phone
     {
         public static void SavePicture(string filename, Stream stream)
         {
-            using (MediaLibrary _mediaLibrary = new MediaLibrary())
+            using (MediaLibrary mediaLibrary = new MediaLibrary())
             {
-                _mediaLibrary.SavePicture(filename, stream);
+                mediaLibrary.SavePicture(filename, stream);
             }
         }
         

@@ -181,12 +181,12 @@ namespace Torrerio.WindowsPhone.Phone
                     if (!m_httpChannel.IsShellTileBound)
                     {
                         // An empty list is passed when no image URL is set.
-                        Collection<Uri> t = new Collection<Uri>();
+                        Collection<Uri> imageUris = new Collection<Uri>();
                         if (m_tileRemoteBackgroundImageUrl != null)
                         {
-                            t.Add(m_tileRemoteBackgroundImageUrl);
+                            imageUris.Add(m_tileRemoteBackgroundImageUrl);
                         }
-                        m_httpChannel.BindToShellTile(t);
+                        m_httpChannel.BindToShellTile(imageUris);
                     }
                 }
                 catch (Exception)
