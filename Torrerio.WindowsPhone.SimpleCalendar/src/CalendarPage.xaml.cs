@@ -102,7 +102,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
             m_adControl2 = new AdControlHelper();
             // The ad goes into the 80-pixel bottom row of the layout, 480 wide.
-            m_adControl2.SetAdControlForTrial("YOUR_AD_APPLICATION_ID", "YOUR_AD_UNIT_ID", 80, 480, this.canvasBottomAd.Children);
+            m_adControl2.SetAdControlForTrial("YOUR_AD_APPLICATION_ID", "YOUR_AD_UNIT_ID", ConstentValues.App.AdControlHeight, ConstentValues.App.AdControlWidth, this.canvasBottomAd.Children);
         }
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)

@@ -52,7 +52,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             m_noteLists = ((App)Application.Current).NoteLists;
 
             m_adControl = new AdControlHelper();
-            m_adControl.SetAdControlForTrial("YOUR_AD_APPLICATION_ID", "YOUR_AD_UNIT_ID", 80, 480, cvsAdContainer.Children);
+            m_adControl.SetAdControlForTrial("YOUR_AD_APPLICATION_ID", "YOUR_AD_UNIT_ID", ConstentValues.App.AdControlHeight, ConstentValues.App.AdControlWidth, cvsAdContainer.Children);
         }
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)

@@ -60,7 +60,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                 _enableContinueTimer.Start();
 
                 _adControl = new AdControlHelper();
-                _adControl.SetAdControl("YOUR_AD_CENTER_APPLICATION_ID", "YOUR_AD_CENTER_UNIT_ID_MAIN", 80, 480, cvsAdContainer.Children);
+                _adControl.SetAdControl("YOUR_AD_CENTER_APPLICATION_ID", "YOUR_AD_CENTER_UNIT_ID_MAIN", ConstentValues.App.AdControlHeight, ConstentValues.App.AdControlWidth, cvsAdContainer.Children);
             }
 
             cvsTrialVersionPanel.Visibility = _adVersion ? Visibility.Visible : Visibility.Collapsed;

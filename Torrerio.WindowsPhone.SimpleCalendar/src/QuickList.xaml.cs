@@ -26,7 +26,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             m_favoriteList = (Application.Current as App).FavoriteDayList;
 
             m_adControl = new AdControlHelper();
-            m_adControl.SetAdControlForTrial("YOUR_AD_CENTER_APPLICATION_ID", "YOUR_AD_CENTER_UNIT_ID_QUICKLIST", 80, 480, cvsAdContainer.Children);
+            m_adControl.SetAdControlForTrial("YOUR_AD_CENTER_APPLICATION_ID", "YOUR_AD_CENTER_UNIT_ID_QUICKLIST", ConstentValues.App.AdControlHeight, ConstentValues.App.AdControlWidth, cvsAdContainer.Children);
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
