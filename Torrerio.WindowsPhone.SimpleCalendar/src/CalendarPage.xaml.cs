@@ -320,7 +320,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             this.UnsetToday();
             this.DeselectDay();
             int counter = 0;
-            TextBlock notSelectedTextBlock = null;
+            TextBlock todayTextBlock = null;
             // Children are walked in XAML order, row by row from top-left, so that order must
             // match the date sequence.
             foreach (UIElement element in gridCalendar.Children)
@@ -344,7 +344,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                     {
                         SetToday(text);
 
-                        notSelectedTextBlock = text;
+                        todayTextBlock = text;
                     }
                     else
                     {
@@ -362,8 +362,8 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
             // After the cells are filled, today is selected only if it appears in this grid;
             // otherwise no day is selected.
-            if (notSelectedTextBlock != null)
-                this.SelectTextBlock(notSelectedTextBlock);
+            if (todayTextBlock != null)
+                this.SelectTextBlock(todayTextBlock);
         }
 
         private void SelectDay(TextBlock textBlock)

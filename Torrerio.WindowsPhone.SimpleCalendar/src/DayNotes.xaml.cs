@@ -639,9 +639,9 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
         private void imgAddToFavorite_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var _1Result = MessageBox.Show("", "Add to Quick List ?", MessageBoxButton.OKCancel);
+            var _result = MessageBox.Show("", "Add to Quick List ?", MessageBoxButton.OKCancel);
 
-            if (_1Result == MessageBoxResult.OK)
+            if (_result == MessageBoxResult.OK)
             {
                 // OK toggles membership, so the same prompt also removes the day when it is
                 // already in the list. The page opens the quick list only after adding.
@@ -658,9 +658,9 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
 
         private void imgPinToStart_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var _1Result = MessageBox.Show("", "Pin to Start ?", MessageBoxButton.OKCancel);
+            var _result = MessageBox.Show("", "Pin to Start ?", MessageBoxButton.OKCancel);
 
-            if (_1Result == MessageBoxResult.OK)
+            if (_result == MessageBoxResult.OK)
             {
                 PinWebPageToStart();
             }

@@ -122,13 +122,13 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                                          endTime = c.Attribute("EventEndTime").Value,
                                          summary = c.Attribute("EventSummary").Value
                                      };
-                foreach (var object1 in queryResult)
+                foreach (var eventItem in queryResult)
                 {
                     // Parses with the current culture, so the stored times must be in a format
                     // that culture accepts.
-                    if (start >= DateTime.Parse(object1.startTime) && end <= DateTime.Parse(object1.endTime))
+                    if (start >= DateTime.Parse(eventItem.startTime) && end <= DateTime.Parse(eventItem.endTime))
                     {
-                        result = object1.summary;
+                        result = eventItem.summary;
                         break;
                     }
                 }
