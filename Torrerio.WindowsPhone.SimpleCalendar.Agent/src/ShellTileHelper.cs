@@ -31,33 +31,29 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                     {
                         DateNoteLists noteLists = new DateNoteLists();
                         IEnumerable<NoteEntity> notCompleteNotes = noteLists.GetNotCompleteForCurrentDay(DateTime.Now.Date);
-                        // The stored names are crossed over: LiveTileUrl holds the date-picture
-                        // link (back) and BackTileUrl holds the note-list link (live), as the
-                        // writes below show.
                         string raw_live = FileHelper.ReadFromNE("SimpleCalendar_LiveTileUrl");
                         string raw_back = FileHelper.ReadFromNE("SimpleCalendar_BackTileUrl");
                         // With no open notes this is empty, so the tile's back picture is cleared
                         // with an empty link (null would leave the old picture).
-                        string live = notCompleteNotes.Count() > 0 ? BuildBackBackgroundImageUrl(DateNoteLists.GenerateUrlParameterString(notCompleteNotes)) : string.Empty;
-                        string back = string.Format("http://calendar-images.example/services/phoneclientservice/GenerateDateImage.aspx?function=GetSimpleCalendarImage&clientId={0}", SettingHelper.ClientId);
-                        // Compares each new link with the stored link that the writes below put
-                        // under the other name.
-                        if (bForcely || live != raw_back || back != raw_live)
+                        string back = notCompleteNotes.Count() > 0 ? BuildBackBackgroundImageUrl(DateNoteLists.GenerateUrlParameterString(notCompleteNotes)) : string.Empty;
+                        string live = string.Format("http://calendar-images.example/services/phoneclientservice/GenerateDateImage.aspx?function=GetSimpleCalendarImage&clientId={0}", SettingHelper.ClientId);
+                        // Compares each new link with the one stored under its name.
+                        if (bForcely || back != raw_back || live != raw_live)
                         {
                             StandardTileData data = new StandardTileData
                             {
                                 Title = string.Empty,
-                                BackgroundImage = string.IsNullOrEmpty(back) ? null : new Uri(back, UriKind.Absolute),
+                                BackgroundImage = string.IsNullOrEmpty(live) ? null : new Uri(live, UriKind.Absolute),
                                 Count = notCompleteNotes.Count(),
                                 BackTitle = string.Empty,
-                                BackBackgroundImage = string.IsNullOrEmpty(live) ? new Uri(string.Empty, UriKind.Relative) : new Uri(live, UriKind.Absolute),
+                                BackBackgroundImage = string.IsNullOrEmpty(back) ? new Uri(string.Empty, UriKind.Relative) : new Uri(back, UriKind.Absolute),
                                 BackContent = string.Empty,
                             };
                             tile.Update(data);
                             // The links are stored only after tile.Update returns. If the update
                             // throws, the next call sees a difference and tries again.
-                            FileHelper.WriteToNE("SimpleCalendar_LiveTileUrl", back);
-                            FileHelper.WriteToNE("SimpleCalendar_BackTileUrl", live);
+                            FileHelper.WriteToNE("SimpleCalendar_LiveTileUrl", live);
+                            FileHelper.WriteToNE("SimpleCalendar_BackTileUrl", back);
                         }
                     }
                 }
@@ -94,16 +90,16 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
                             {
                                 DateNoteLists noteLists = new DateNoteLists();
                                 IEnumerable<NoteEntity> notCompleteNotes = noteLists.GetNotCompleteForCurrentDay(targetDateTime);
-                                string live = notCompleteNotes.Count() > 0 ? BuildBackBackgroundImageUrl(DateNoteLists.GenerateUrlParameterString(notCompleteNotes)) : string.Empty;
-                                string back = AgentConstentValues.WebServiceUrl.GetLiveTileUriString(targetDateTime);
+                                string back = notCompleteNotes.Count() > 0 ? BuildBackBackgroundImageUrl(DateNoteLists.GenerateUrlParameterString(notCompleteNotes)) : string.Empty;
+                                string live = AgentConstentValues.WebServiceUrl.GetLiveTileUriString(targetDateTime);
 
                                 StandardTileData data = new StandardTileData
                                 {
                                     Title = string.Empty,
-                                    BackgroundImage = string.IsNullOrEmpty(back) ? null : new Uri(back, UriKind.Absolute),
+                                    BackgroundImage = string.IsNullOrEmpty(live) ? null : new Uri(live, UriKind.Absolute),
                                     Count = notCompleteNotes.Count(),
                                     BackTitle = string.Empty,
-                                    BackBackgroundImage = string.IsNullOrEmpty(live) ? new Uri(string.Empty, UriKind.Relative) : new Uri(live, UriKind.Absolute),
+                                    BackBackgroundImage = string.IsNullOrEmpty(back) ? new Uri(string.Empty, UriKind.Relative) : new Uri(back, UriKind.Absolute),
                                     BackContent = string.Empty,
                                 };
                                 tile.Update(data);
@@ -129,8 +125,6 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
             {
                 try
                 {
-                    // Here "live" is the date picture and "back" is the note-list picture, the
-                    // reverse of their meaning in the two update methods.
                     string live = AgentConstentValues.WebServiceUrl.GetLiveTileUriString(dateTime);
                     string navigationUrl = BuildDayNotesPageXamlUrl(pageName, dateTime);
                     ShellTile tile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString() == navigationUrl);
