@@ -287,7 +287,7 @@ namespace Torrerio.WindowsPhone.SimpleCalendar
         public bool IsReminderSet
         {
             get { return _isReminderSet; }
-            set { bool val = value; SetProperty("IsReminderSet", ref _isReminderSet, val); }
+            set { SetProperty("IsReminderSet", ref _isReminderSet, value); }
         }
 
         [Column(Storage = "_content")]
